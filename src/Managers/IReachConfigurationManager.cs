@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using NoticeboardReachSyncEngine.Model;
+using NoticeboardReachSyncEngine.Model.ReachModel;
+using Wizdom365.BLL.Managers;
+using NoticeboardReachSyncEngine.Managers.Interfaces;
+using NoticeboardReachSyncEngine.Utility.Interfaces;
+using System.Threading.Tasks;
+
+namespace NoticeboardReachSyncEngine.Managers
+{
+    /// <summary>
+    /// Reads the Reach integration settings: API base URI, channel mappings, enable flag, API key
+    /// and the subscription sync view.
+    /// </summary>
+    public interface IReachConfigurationManager
+    {
+        string ApiUri { get; set; }
+        /// <summary>
+        /// Returns only the mappings for the given noticeboard channel ids. The subscription sync
+        /// may pass null here.
+        /// </summary>
+        IEnumerable<ReachIntegrationConfig.Mappings> ReadChannelMappings(
+            IEnumerable<int> channels);
+
+        IEnumerable<ReachIntegrationConfig.Mappings> ReadAllChannelMappings();
+        bool ReadSyncEngineEnabled();
+
+        string ReadDisplayUrlFromConfig();
+
+        string ReadReachApiKey();
+
+        Task<List<Model.ReachModel.Channel>> ReadReachChannels();
+
+        string ReadSubscriptionSyncViewId();
+    }
+}

@@ -1,0 +1,9 @@
+namespace NoticeboardReachSyncEngine.Model.NoticeboardModel
+{
+    /// <summary>
+    /// Placeholder with no members, bound as-is from noticeboard data.
+    /// </summary>
+    public class ExtendedProperties
+    {
+    }
+}
