@@ -35,12 +35,12 @@ namespace NoticeboardReachSyncEngine.Managers
                 var dbNewsItem = db.NB_Item.FirstOrDefault(i => i.ItemID == noticeboardNews.Id);
                 if (dbNewsItem != null)
                 {
-                    // A prior non-JSON id is kept under OriginalID; if the post already holds a
-                    // JSON map without OriginalID, the stored value is dropped.
-                    if (!string.IsNullOrWhiteSpace(dbNewsItem.ExternalID) &&
-                        string.IsNullOrEmpty(ReadNonReachExternalId(noticeboardNews.ExternalId)))
+                    // A prior non-JSON id, or the OriginalID of a stored JSON map, is kept under
+                    // OriginalID; a stored JSON map without OriginalID keeps nothing.
+                    var originalId = ReadNonReachExternalId(dbNewsItem.ExternalID);
+                    if (!string.IsNullOrWhiteSpace(originalId))
                     {
-                        reachGroupIdsAndExternalIds.Add(Constants.OriginalExternalId, dbNewsItem.ExternalID);
+                        reachGroupIdsAndExternalIds.Add(Constants.OriginalExternalId, originalId);
                     }
 
                     var externalIds = JsonConvert.SerializeObject(reachGroupIdsAndExternalIds);
@@ -159,13 +159,8 @@ namespace NoticeboardReachSyncEngine.Managers
                     return JsonConvert.SerializeObject(externalIds);
                 }
 
-                // A map with a single entry gets no OriginalID added and falls through to return
-                // empty.
-                if (externalIds.Count > 1)
-                {
-                    externalIds.Add(Constants.OriginalExternalId, newExternalID);
-                    return JsonConvert.SerializeObject(externalIds);
-                }
+                externalIds.Add(Constants.OriginalExternalId, newExternalID);
+                return JsonConvert.SerializeObject(externalIds);
             }
 
             _logger.Warn($"no external Id found for ");

@@ -16,13 +16,12 @@ namespace NoticeboardReachSyncEngine.Managers
     {
         string ApiUri { get; set; }
         /// <summary>
-        /// Returns only the mappings for the given noticeboard channel ids. The subscription sync
-        /// may pass null here.
+        /// Returns only the mappings for the given noticeboard channel ids.
         /// </summary>
-        IEnumerable<ReachIntegrationConfig.Mappings> ReadChannelMappings(
+        IEnumerable<Model.ReachIntegrationConfig.Mappings> ReadChannelMappings(
             IEnumerable<int> channels);
 
-        IEnumerable<ReachIntegrationConfig.Mappings> ReadAllChannelMappings();
+        IEnumerable<Model.ReachIntegrationConfig.Mappings> ReadAllChannelMappings();
         bool ReadSyncEngineEnabled();
 
         string ReadDisplayUrlFromConfig();

@@ -53,7 +53,7 @@ namespace NoticeboardReachSyncEngine.Managers
                     return false;
                 }
 
-                List<ReachIntegrationConfig.Mappings> allMappings =
+                List<Model.ReachIntegrationConfig.Mappings> allMappings =
                     _configurationManager.ReadAllChannelMappings().ToList();
 
                 if (!allMappings.Any())
@@ -68,10 +68,9 @@ namespace NoticeboardReachSyncEngine.Managers
                 var currentNonSyncedSubscriptions = await GetUsersNonSyncedChannels(user, allMappings);
 
                 var newSubscriptions = new List<ChannelSubscription>();
-                // This null-coalesced list is never used. The raw TargetedNoticeboardChannelIds,
-                // which may be null, is what gets passed on.
+                // A user who follows no noticeboard channel has a null list, which counts as empty.
                 List<int> targetedNoticeboardChannelIds = channelSubscriptionConfiguration.TargetedNoticeboardChannelIds ?? new List<int>();
-                newSubscriptions = await GetUsersChannelsToSync(user, channelSubscriptionConfiguration.TargetedNoticeboardChannelIds);
+                newSubscriptions = await GetUsersChannelsToSync(user, targetedNoticeboardChannelIds);
 
                 // The PUT sends the full list, so the order matters: the kept non-synced channels
                 // are combined with the targeted ones first. A mapped channel that is no longer
@@ -91,7 +90,7 @@ namespace NoticeboardReachSyncEngine.Managers
         /// Returns the user's current subscriptions with every mapped channel taken out, so that
         /// only channels the sync does not manage are kept.
         /// </summary>
-        private async Task<List<ChannelSubscription>> GetUsersNonSyncedChannels(UserInfo user, List<ReachIntegrationConfig.Mappings> allReachMappings)
+        private async Task<List<ChannelSubscription>> GetUsersNonSyncedChannels(UserInfo user, List<Model.ReachIntegrationConfig.Mappings> allReachMappings)
         {
             try
             {
