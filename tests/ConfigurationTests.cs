@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace NoticeboardReachSyncEngine.Tests
@@ -9,12 +10,13 @@ namespace NoticeboardReachSyncEngine.Tests
         [Fact]
         public void ReadsTheIntegrationSettings()
         {
-            var configuration = new Host(apiUri: "http://127.0.0.1:5080/").Configuration;
+            using var host = new Host();
+            var configuration = host.Configuration;
 
             Assert.True(configuration.ReadSyncEngineEnabled());
             Assert.Equal("https://intranet.example/news", configuration.ReadDisplayUrlFromConfig());
             Assert.Equal("view-1", configuration.ReadSubscriptionSyncViewId());
-            Assert.Equal("http://127.0.0.1:5080", configuration.ApiUri);
+            Assert.Equal(host.ApiUri, configuration.ApiUri);
             Assert.Equal("standin-key", configuration.ReadReachApiKey());
             Assert.Equal(3, configuration.ReadAllChannelMappings().Count());
             var mapping = Assert.Single(configuration.ReadChannelMappings(new[] { 3, 7 }));
@@ -29,10 +31,22 @@ namespace NoticeboardReachSyncEngine.Tests
         [InlineData("")]
         public void AnythingButTrueLeavesTheEngineDisabledWithoutApiUri(string enabled)
         {
-            var configuration = new Host(enabled).Configuration;
+            using var host = new Host(enabled);
+            var configuration = host.Configuration;
 
             Assert.False(configuration.ReadSyncEngineEnabled());
             Assert.Null(configuration.ApiUri);
+        }
+
+        [Fact]
+        public async Task ListsTheAppChannels()
+        {
+            using var host = new Host();
+
+            var channels = await host.Configuration.ReadReachChannels();
+
+            Assert.Equal(new[] { "News", "Events", "HR", "Canteen" }, channels.Select(c => c.Name));
+            Assert.Equal(Guid.Parse(Host.Hr), channels[2].Id);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using NoticeboardReachSyncEngine.Model.NoticeboardModel;
@@ -8,9 +9,12 @@ using Xunit;
 
 namespace NoticeboardReachSyncEngine.Tests
 {
-    public class ExternalIdTests
+    public class ExternalIdTests : IDisposable
     {
-        private readonly ExternalIdManager _externalIds = new Host().ExternalIds;
+        private readonly Host _host = new Host();
+        private ExternalIdManager _externalIds => _host.ExternalIds;
+
+        public void Dispose() => _host.Dispose();
 
         /// <summary>
         /// Stores the post's row as the host keeps it and returns the post as the host passes it.

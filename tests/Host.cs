@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using AppApiStandIn;
+using Microsoft.AspNetCore.Builder;
 using NoticeboardReachSyncEngine.Managers;
 using NoticeboardReachSyncEngine.Utility;
 using Wizdom365.BLL.Managers;
@@ -14,9 +16,9 @@ namespace NoticeboardReachSyncEngine.Tests
 {
     /// <summary>
     /// The engine's classes joined as the host joins them, over a configuration file and a
-    /// container file of their own.
+    /// container file of their own, against the app API stand-in on a free loopback port.
     /// </summary>
-    internal class Host
+    internal class Host : IDisposable
     {
         public const string News = "11111111-1111-1111-1111-111111111111";
         public const string Events = "22222222-2222-2222-2222-222222222222";
@@ -36,10 +38,17 @@ namespace NoticeboardReachSyncEngine.Tests
         public readonly ILogger Logger = new ConsoleLogger();
         public readonly ReachConfigurationManager Configuration;
         public readonly ExternalIdManager ExternalIds;
+        public readonly ISubscriptionSyncManager Subscriptions;
+        public readonly AppApi Api = new AppApi(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        public readonly string ApiUri;
+        private readonly WebApplication _app;
 
-        public Host(string enabled = "true", string viewId = "view-1", int mappings = 3,
-            string apiUri = "http://127.0.0.1:9/")
+        public Host(string enabled = "true", string viewId = "view-1", int mappings = 3)
         {
+            _app = Api.Build("http://127.0.0.1:0");
+            _app.StartAsync().GetAwaiter().GetResult();
+            ApiUri = _app.Urls.First();
+            var apiUri = ApiUri + "/";
             Environment.SetEnvironmentVariable("NB_ITEM_FILE", Path.Combine(Folder, "NB_Item.json"));
             Environment.SetEnvironmentVariable(Constants.ReachApiUri, apiUri);
             Environment.SetEnvironmentVariable(Constants.ReachApiKey, "standin-key");
@@ -58,6 +67,9 @@ namespace NoticeboardReachSyncEngine.Tests
             Configuration = new ReachConfigurationManager(Logger, new XmlFileConfigurationManager(configPath),
                 appSettings, client);
             ExternalIds = new ExternalIdManager(Logger);
+            Subscriptions = new SubscriptionSyncManager(Logger, Configuration, client);
         }
+
+        public void Dispose() => _app.StopAsync().GetAwaiter().GetResult();
     }
 }
