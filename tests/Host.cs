@@ -39,6 +39,7 @@ namespace NoticeboardReachSyncEngine.Tests
         public readonly ReachConfigurationManager Configuration;
         public readonly ExternalIdManager ExternalIds;
         public readonly ISubscriptionSyncManager Subscriptions;
+        public readonly INewsSyncManager NewsSync;
         public readonly AppApi Api = new AppApi(Path.Combine(AppContext.BaseDirectory, "seed.json"));
         public readonly string ApiUri;
         private readonly WebApplication _app;
@@ -68,6 +69,10 @@ namespace NoticeboardReachSyncEngine.Tests
                 appSettings, client);
             ExternalIds = new ExternalIdManager(Logger);
             Subscriptions = new SubscriptionSyncManager(Logger, Configuration, client);
+            var postSync = new ReachPostSyncManager(Logger, Configuration, client, ExternalIds,
+                new ReachImageSyncManager(Logger, Configuration, client),
+                new ReachLanguageManager(Logger, Configuration, client));
+            NewsSync = new NewsSyncManager(Configuration, postSync);
         }
 
         public void Dispose() => _app.StopAsync().GetAwaiter().GetResult();
