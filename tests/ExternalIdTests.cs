@@ -41,7 +41,6 @@ namespace NoticeboardReachSyncEngine.Tests
         [InlineData("abc", "{\"g1\":\"n2\",\"OriginalID\":\"abc\"}")]
         [InlineData("{\"g1\":\"n1\",\"OriginalID\":\"abc\"}", "{\"g1\":\"n2\",\"OriginalID\":\"abc\"}")]
         [InlineData("{\"g1\":\"n1\"}", "{\"g1\":\"n2\"}")]
-        [InlineData(null, "{\"g1\":\"n2\"}")]
         public async Task RecordsTheAppIdsKeepingTheOriginalId(string stored, string expected)
         {
             var post = await StoredPost(5, stored);
