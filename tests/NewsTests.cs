@@ -73,6 +73,20 @@ namespace NoticeboardReachSyncEngine.Tests
         }
 
         [Fact]
+        public async Task UpdatingAPostWithoutChannelsDeletesItsItems()
+        {
+            using var host = new Host();
+            var post = await StoredPost(host);
+            await host.NewsSync.PostNoticeboardItemWithReach(post);
+            post.ExternalId = ExternalIdTests.StoredExternalId(7);
+            post.Channels = null;
+
+            Assert.Empty(await host.NewsSync.UpdateNoticeboardItemWithReach(post));
+
+            Assert.Empty(host.Api.News);
+        }
+
+        [Fact]
         public async Task DeletesTheItemsAndPutsTheOriginalIdBack()
         {
             using var host = new Host();

@@ -157,7 +157,7 @@ namespace NoticeboardReachSyncEngine.Managers
             var externalUrl = _configurationManager.ReadDisplayUrlFromConfig() + "?NBItemID=" + post.Id + "&" +
                               Constants.ReachContextParam;
 
-            return _configurationManager.ReadChannelMappings(post.Channels)
+            return _configurationManager.ReadChannelMappings(post.Channels ?? Enumerable.Empty<int>())
                 .GroupBy(m => m.ReachMapping.GroupId)
                 .Select(group => new ReachNewsConfigurationOutput
                 {

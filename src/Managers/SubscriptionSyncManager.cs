@@ -206,9 +206,11 @@ namespace NoticeboardReachSyncEngine.Managers
         {
             try
             {
-                var response = await _reachClient.GetImpersonated(_configurationManager.ApiUri + "/api/v1/users/current", userId);
-                var j = JObject.Parse(await response.Content.ReadAsStringAsync());
-                return j["channels"].ToObject<List<ChannelSubscription>>();
+                using (var response = await _reachClient.GetImpersonated(_configurationManager.ApiUri + "/api/v1/users/current", userId))
+                {
+                    var j = JObject.Parse(await response.Content.ReadAsStringAsync());
+                    return j["channels"].ToObject<List<ChannelSubscription>>();
+                }
             }
             catch (Exception ex)
             {
@@ -225,9 +227,9 @@ namespace NoticeboardReachSyncEngine.Managers
         private async Task<bool> UpdateReachChannelSubscriptions(string userId,List<ChannelSubscription> subscriptions)
         {
             var jsonSub = JsonConvert.SerializeObject(subscriptions);
-            HttpContent stringContent = new StringContent(jsonSub, Encoding.UTF8, "application/json");
+            using HttpContent stringContent = new StringContent(jsonSub, Encoding.UTF8, "application/json");
 
-            var updateSubscriptionResponse =
+            using var updateSubscriptionResponse =
                 await _reachClient.PutHttpContentImpersonated(_configurationManager.ApiUri + "/api/v1/users/current/channels", stringContent, userId);
 
             if (!updateSubscriptionResponse.IsSuccessStatusCode)
