@@ -74,8 +74,7 @@ namespace NoticeboardReachSyncEngine.Utility
                 message.RequestUri = new Uri(endpoint);
                 message.Method = HttpMethod.Get;
 
-                var response = await _httpClient.SendAsync(message);
-                return response;
+                return await _httpClient.SendAsync(message);
             }
             catch
             {
@@ -129,8 +128,7 @@ namespace NoticeboardReachSyncEngine.Utility
                 message.Headers.Add("X-Condense-ImpersonateUser", userId);
                 message.Method = HttpMethod.Put;
                 message.Content = body;
-                var response = await _httpClient.SendAsync(message);
-                return response;
+                return await _httpClient.SendAsync(message);
             }
             catch (Exception ex)
             {
