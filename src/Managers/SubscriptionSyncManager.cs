@@ -67,10 +67,9 @@ namespace NoticeboardReachSyncEngine.Managers
 
                 var currentNonSyncedSubscriptions = await GetUsersNonSyncedChannels(user, allMappings);
 
-                var newSubscriptions = new List<ChannelSubscription>();
                 // A user who follows no noticeboard channel has a null list, which counts as empty.
                 List<int> targetedNoticeboardChannelIds = channelSubscriptionConfiguration.TargetedNoticeboardChannelIds ?? new List<int>();
-                newSubscriptions = await GetUsersChannelsToSync(user, targetedNoticeboardChannelIds);
+                var newSubscriptions = await GetUsersChannelsToSync(user, targetedNoticeboardChannelIds);
 
                 // The PUT sends the full list, so the order matters: the kept non-synced channels
                 // are combined with the targeted ones first. A mapped channel that is no longer
@@ -145,7 +144,7 @@ namespace NoticeboardReachSyncEngine.Managers
                     return updatedChannelSubscriptions;
                 }
                 using (var response =
-                    await _reachClient.Get(_configurationManager.ApiUri + "/api/v1/subscriptions/current/channels"))
+                    await _reachClient.Get(_configurationManager.ApiUri + Constants.ChannelsEndpoint))
                 {
                     var reachChannels =
                         JsonConvert.DeserializeObject<List<ChannelSubscription>>(await response.Content
@@ -208,8 +207,8 @@ namespace NoticeboardReachSyncEngine.Managers
             {
                 using (var response = await _reachClient.GetImpersonated(_configurationManager.ApiUri + "/api/v1/users/current", userId))
                 {
-                    var j = JObject.Parse(await response.Content.ReadAsStringAsync());
-                    return j["channels"].ToObject<List<ChannelSubscription>>();
+                    var currentUser = JObject.Parse(await response.Content.ReadAsStringAsync());
+                    return currentUser["channels"].ToObject<List<ChannelSubscription>>();
                 }
             }
             catch (Exception ex)
