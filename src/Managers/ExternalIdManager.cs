@@ -71,7 +71,7 @@ namespace NoticeboardReachSyncEngine.Managers
                 _logger.Warn($"No external Id to target for reach");
                 return null;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 _logger.Warn($"Unable to parse reach external id");
                 return null;
@@ -113,14 +113,14 @@ namespace NoticeboardReachSyncEngine.Managers
         /// Gives the non-app id: plain text is returned as is, a JSON map yields its OriginalID
         /// value or empty. Example: "abc" gives "abc", {"g1":"n1"} gives "".
         /// </summary>
-        public string ReadNonReachExternalId(string noticeboardNewsId)
+        public string ReadNonReachExternalId(string externalId)
         {
             try
             {
-                if (!string.IsNullOrEmpty(noticeboardNewsId))
+                if (!string.IsNullOrEmpty(externalId))
                 {
                     var externalIds =
-                        JsonConvert.DeserializeObject<Dictionary<string, string>>(noticeboardNewsId);
+                        JsonConvert.DeserializeObject<Dictionary<string, string>>(externalId);
 
                     if (externalIds.Any() && externalIds.ContainsKey(Constants.OriginalExternalId))
                     {
@@ -132,10 +132,10 @@ namespace NoticeboardReachSyncEngine.Managers
             }
             catch (Exception)
             {
-                return noticeboardNewsId;
+                return externalId;
             }
 
-            return noticeboardNewsId;
+            return externalId;
         }
 
         /// <summary>

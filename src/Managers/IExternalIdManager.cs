@@ -25,6 +25,6 @@ namespace NoticeboardReachSyncEngine.Managers
 
         Task ResetExternalIdsToNoticeboardNews(NoticeboardNews noticeboardNews);
 
-        string ReadNonReachExternalId(string noticeboardNewsId);
+        string ReadNonReachExternalId(string externalId);
     }
 }
