@@ -187,9 +187,9 @@ namespace NoticeboardReachSyncEngine.Managers
                 }
                 throw new NullReferenceException("A display url is not configured for the Reach Noticeboard integration");
             }
-            catch (Exception E)
+            catch (Exception ex)
             {
-                _logger.Error("Incorrect Integration displayURL value", E);
+                _logger.Error("Incorrect Integration displayURL value", ex);
                 return string.Empty;
             }
         }
@@ -203,8 +203,8 @@ namespace NoticeboardReachSyncEngine.Managers
             try
             {
                 var channelAddress = ApiUri + Constants.ChannelsEndpoint;
-                var newsRequestResponse = await _reachClient.Get(channelAddress);
-                return JsonConvert.DeserializeObject<List<Channel>>(await newsRequestResponse.Content.ReadAsStringAsync());
+                var channelsResponse = await _reachClient.Get(channelAddress);
+                return JsonConvert.DeserializeObject<List<Channel>>(await channelsResponse.Content.ReadAsStringAsync());
             }
             catch (Exception ex)
             {
